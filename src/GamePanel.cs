@@ -136,9 +136,7 @@ public class GamePanel : BasePanel
 			gameVideoTimes = gu.lastGameExtraBallsTimes;
 
 			costTim = gu.lastTime;
-			// Formats as minutes:seconds. Minutes are zero-padded to two digits only below 10
-			// minutes. Example: 75.4 s gives "01:15" and 725 s gives "12:05".
-			labCostTim.text = ((int)(costTim / 60)).ToString(costTim / 60 >= 10 ? "" : "D2") + ":" + ((int)(costTim % 60)).ToString("D2");
+			labCostTim.text = TimeText(costTim);
 			timeGo.SetActive(true);
 
 			isEnd = true;
@@ -252,9 +250,16 @@ public class GamePanel : BasePanel
 		labNow.text = targetScore.ToString("N0");
 
 		costTim = gu.lastTime;
-		labCostTim.text = ((int)(costTim / 60)).ToString(costTim / 60 >= 10 ? "" : "D2") + ":" + ((int)(costTim % 60)).ToString("D2");
+		labCostTim.text = TimeText(costTim);
 
 		Game.main.GameStart();
+	}
+
+	// Formats as minutes:seconds. Minutes are zero-padded to two digits only below 10
+	// minutes. Example: 75.4 s gives "01:15" and 725 s gives "12:05".
+	internal static string TimeText(float costTim)
+	{
+		return ((int)(costTim / 60)).ToString(costTim / 60 >= 10 ? "" : "D2") + ":" + ((int)(costTim % 60)).ToString("D2");
 	}
 
 	internal void AddScore(long addNum)
@@ -688,6 +693,7 @@ public class GamePanel : BasePanel
 
         if (isResume)
 		{
+			Game.main.status = Game.PLAYSTATUS.RUN;
 		}
 		else{
 			GameStart();
@@ -879,7 +885,7 @@ public class GamePanel : BasePanel
 			// Uses unscaled time so the clock still counts real seconds while fast mode sets
 			// timeScale to 5.
 			costTim += Time.unscaledDeltaTime;
-			labCostTim.text = ((int)(costTim / 60)).ToString(costTim / 60 >= 10 ? "" : "D2") + ":" + ((int)(costTim % 60)).ToString("D2");
+			labCostTim.text = TimeText(costTim);
 
 			if (!gameVideoGo.activeSelf)
 			{

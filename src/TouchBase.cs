@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TouchBase : MonoBehaviour
+{
+	public bool touchStarted;
+}
