@@ -682,8 +682,11 @@ public class GamePanel : BasePanel
 		
 		}
 		
-		// The handler is always removed, so repeated ads never stack duplicate callbacks.
+		// The handler is always removed, so repeated ads never stack duplicate callbacks, and the
+		// ad is over, so a later ad's reward is not taken for this one's.
 		UIManager.selfInstance.VAinstance.mCallBack -= OnAdsCallback;
+		isStartVideo = false;
+		isGameVideo = false;
 	}
     public void OnResume(bool isResume)
     {

@@ -268,7 +268,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void OtherAdCallbacksGrantNothingButUnsubscribe()
+	public void OtherAdCallbacksGrantNothingAndEndTheAd()
 	{
 		Send("GamePanel", "OnDailyAdd");
 		Application.internetReachability = NetworkReachability.NotReachable;
@@ -279,6 +279,9 @@ public class GameTests : IDisposable
 			Assert.Equal(1, Board.controlBalls);
 			Assert.Null(Ads.mCallBack);
 		}
+		ShowGameVideoAd();
+		Ads.OnCallBack(0, "");
+		Assert.Equal(1 + Ads.adData.gameVideoBalls, Board.controlBalls);
 	}
 
 	[Fact]
