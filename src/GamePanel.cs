@@ -442,9 +442,9 @@ public class GamePanel : BasePanel
 
 		startVideoGo.SetActive(false);
 
-		// With a network connection the balls are granted at once after PurchaseShow. The ad
+		// Without a network connection the balls are granted at once after PurchaseShow. The ad
 		// branches grant them only in OnAdsCallback.
-		if (Utils.isNetworkConnected())
+		if (!Utils.isNetworkConnected())
 		{
 
 			Utils.PurchaseShow();
@@ -564,7 +564,7 @@ public class GamePanel : BasePanel
 		gameVideoGo.SetActive(false);
 		countGameVideo = 0f;
 
-		if (Utils.isNetworkConnected())
+		if (!Utils.isNetworkConnected())
 		{
 
 			Utils.PurchaseShow();
@@ -638,6 +638,12 @@ public class GamePanel : BasePanel
 				{
 					UIManager.selfInstance.noAdsThisTime = true;
 				}
+			}
+
+			// No ad could be shown, so no callback will restart play.
+			if (!isGameVideo)
+			{
+				OnResume(false);
 			}
 		}
 	}

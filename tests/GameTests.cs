@@ -51,10 +51,9 @@ public class GameTests : IDisposable
 
 	static void Frame() => Engine.Run(Engine.step);
 
-	// Offline, so that the extra-balls offer goes through the ad.
+	// Online, so that the extra-balls offer goes through the ad.
 	static void ShowGameVideoAd()
 	{
-		Application.internetReachability = NetworkReachability.NotReachable;
 		Send("GamePanel", "OnTouchStart");
 		Engine.Run(30.1f);
 		Send("GamePanel", "OnGameVideo");
@@ -207,26 +206,27 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void StartVideoGivesBallsOnlineAtOnceAndOfflineAfterTheAd()
+	public void StartVideoGivesBallsOnlineAfterTheAdAndOfflineAtOnce()
 	{
 		Send("GamePanel", "OnDailyAdd");
 		Assert.True(Shown("startVideoGo"));
 		Send("GamePanel", "OnStartVideo");
+		Assert.Contains("107 ", VectorAds.calls);
+		Assert.Equal(2, Board.controlBalls);
+		Ads.OnCallBack(1, "true");
 		Assert.Equal(7, Board.controlBalls);
 		Assert.True(User.lastFirstExtraBalls);
 
 		Send("GamePanel", "OnRestart");
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Send("GamePanel", "OnStartVideo");
-		Assert.Contains("107 ", VectorAds.calls);
-		Assert.Equal(1, Board.controlBalls);
-		Ads.OnCallBack(1, "true");
 		Assert.Equal(6, Board.controlBalls);
 	}
 
 	[Fact]
 	public void ExtraBallsOfferShowsAfterItsTimeAndStopsAtItsCount()
 	{
+		Application.internetReachability = NetworkReachability.NotReachable;
 		Send("GamePanel", "OnTouchStart");
 		for (int i = 0; i < Ads.adData.gameBallsTimes; i++) {
 			Engine.Run(29f);
@@ -265,13 +265,20 @@ public class GameTests : IDisposable
 		Assert.Equal(Game.PLAYSTATUS.RUN, Board.status);
 		Assert.Equal(4, Board.controlBalls);
 		Assert.Null(Ads.mCallBack);
+
+		// No ad ready when tapped: play goes on without balls.
+		Engine.Run(30.1f);
+		VectorAds.adReady = false;
+		Send("GamePanel", "OnGameVideo");
+		Assert.Equal(Game.PLAYSTATUS.RUN, Board.status);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(4, Board.controlBalls);
 	}
 
 	[Fact]
 	public void OtherAdCallbacksGrantNothingAndEndTheAd()
 	{
 		Send("GamePanel", "OnDailyAdd");
-		Application.internetReachability = NetworkReachability.NotReachable;
 		foreach (var (type, msg) in new[] { (1, "false"), (2, "true") }) {
 			Send("GamePanel", "OnRestart");
 			Send("GamePanel", "OnStartVideo");
