@@ -11,7 +11,6 @@ public abstract class Game : MonoBehaviour
 	}
 
 	public PLAYSTATUS status = PLAYSTATUS.STOP;
-	public Vector2 gameSize = new Vector2(720f, 1280f);
 	public TouchBase touchBase;
 
 	protected void Awake()

@@ -113,8 +113,6 @@ public class GamePanel : BasePanel
 
 		GameSingle gsm = Game.main as GameSingle;
 
-		Vector2 gameSize = Game.main.gameSize;
-
 		UIManager.selfInstance.kbl.onBackKeyEvent += OnBackKeyEvent;
 
 		GameUser gu = GameUser.Instance;
@@ -552,8 +550,6 @@ public class GamePanel : BasePanel
 
 	public void OnGameVideo()
     {
-		var gsm = Game.main as GameSingle;
-
 		if (isEnd)
 			return;
 
