@@ -156,7 +156,7 @@ public class GamePanel : BasePanel
 		if (gu.dateStr != toDayDate) {
 			dailyAddNum = gu.keepPlayTims;
             // The daily bonus is capped at 3 balls.
-            dailyAddNum = dailyAddNum >= 3 ? (3) : dailyAddNum;
+            dailyAddNum = dailyAddNum >= 3 ? 3 : dailyAddNum;
 			labDailyAdd.text = "+" + dailyAddNum;
 		}
 		else {
@@ -858,7 +858,7 @@ public class GamePanel : BasePanel
 		// Previews tomorrow's bonus, capped at 3. After more than 3 streak days a random generic
 		// message is used instead.
 		var keepPlayTims = gu.keepPlayTims + 1;
-		keepPlayTims = keepPlayTims >= 3 ? (3) : keepPlayTims;
+		keepPlayTims = keepPlayTims >= 3 ? 3 : keepPlayTims;
 		content = Localization.getLocalString("txtToday") + " +" + keepPlayTims + " " + Localization.getLocalString("txtBalls") + "!";
 		if(gu.keepPlayTims > 3) {
 			content = Localization.getLocalString(contents[UnityEngine.Random.Range(0, contents.Length)]);
